@@ -273,6 +273,8 @@ public class Ball : MonoBehaviour {
 
 
 	public void SpawnDiamondBorder (int Col, int Row) {
+		if (Cannon.instance.OutOfBounds (Col, Row))
+			return;
 		Ball _Ball = Cannon.instance.SpawnBall (Col, Row, false);
 		_Ball.Tipo = BallType.DiamondBorder;
 		_Ball.Locked = false;
@@ -474,6 +476,9 @@ public class Ball : MonoBehaviour {
 			
 		// Se bateu na parede
 		if (other.CompareTag ("Wall") && !_inGrid) {
+			// The hit cell, which the fireworks below burn around.
+			Col = System.Math.Max (1, (int)Pos.x);
+			Row = System.Math.Max (1, (int)Pos.y);
 			// A fire, fireworks or morphing booster that reaches the top wall goes off at once
 			// instead of sticking.
 			if (other.name == "TopWall" && (Tipo == BallType.Booster_Fire || Tipo == BallType.Booster_Fireworks || Tipo == BallType.Booster_Morphing)) {

@@ -90,10 +90,11 @@ public class Cannon : MonoBehaviour {
 		if (_focusedBall == null) {
 			return;
 		}	
+		BallType tipo = _focusedBall.Tipo;
 		for (int c = 1; c <= GridSize.x; c++) {
 			for (int r = 1; r <= GridSize.y; r++) {
 				Ball b = GetBall(c, r);
-				if (b != null && b.Tipo == _focusedBall.Tipo) {
+				if (b != null && b.Tipo == tipo) {
 					b.Tipo = BallType.Empty;
 					b.Locked = false;
 					b.ShiftColor = false;
@@ -558,7 +559,7 @@ public class Cannon : MonoBehaviour {
 
 	/// <summary>
 	/// Firing is re-enabled only when the scale-in finishes. Even then it needs Adventure mode or
-	/// moves still within MaxMovements.
+	/// fewer moves made than MaxMovements.
 	/// </summary>
 	private void SpawnBall2() {
     	CanFire = false;
@@ -589,7 +590,7 @@ public class Cannon : MonoBehaviour {
     	Ball2.GetComponent<Collider2D>().enabled = false;
     	Ball2.transform.localScale = Vector3.zero;
     	Ball2.transform.DOScale(Vector3.one, 0.4f).SetEase(Ease.OutBack).OnComplete(() => {
-    		if (Main.main.player.SaveData.GameMode == GameMode.Adventure || instance.Statistics.Movements <= instance.Info.MaxMovements) {
+    		if (Main.main.player.SaveData.GameMode == GameMode.Adventure || instance.Statistics.Movements < instance.Info.MaxMovements) {
     			CanFire = true;	
     		}
     	});

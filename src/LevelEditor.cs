@@ -343,6 +343,8 @@ public class LevelEditor : MonoBehaviour
         // Saves first so the played level matches the editor. The active level is stored before
         // the scene change so the game scene loads it.
         SaveOk();
+        // An unsaved level stays in the editor while the slot picker is open.
+        if (ActiveLevel == -1) return;
         Main.main.player.SaveData.ActiveLevel = ActiveLevel;
         Loading.instance.LoadLevel("level");
         Cannon.TestingFromEditor = true;
@@ -394,9 +396,10 @@ public class LevelEditor : MonoBehaviour
         {
             ActiveLevel += 1;
         }
-        // Syncs the checkbox to the loaded level's setting, since Update copies the checkbox back
-        // into Info every frame.
+        // Syncs the checkboxes to the loaded level's settings, since Update copies them back
+        // every frame.
         cbAutoCalculateStars.isOn = Cannon.instance.Info.AutoCalculateStars;
+        ToggleClearAllBalls.isOn = Cannon.Objectives.ClearAllBalls;
     }
 
     public void PriorLevel()
@@ -407,6 +410,7 @@ public class LevelEditor : MonoBehaviour
             ActiveLevel -= 1;
         }
         cbAutoCalculateStars.isOn = Cannon.instance.Info.AutoCalculateStars;
+        ToggleClearAllBalls.isOn = Cannon.Objectives.ClearAllBalls;
     }
 
     public void AddLine()

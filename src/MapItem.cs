@@ -110,9 +110,8 @@ public class MapItem : MonoBehaviour {
                     // state ignores it.
                     if (BuyItem.BuyItemSave.Damaged && BuyItem.BuyItemSave.Fixed == false) {
                         BuyItem.Buy();
-                        // Fixed is set after Buy, so the popup and the damage frame treat the item
-                        // as repaired from now on.
-                        BuyItem.BuyItemSave.Fixed = true;
+                        // Buy sets Fixed only when it charged; short of gold the building stays damaged.
+                        if (!BuyItem.BuyItemSave.Fixed) break;
                         BuyItem.MapItem.UpdateDamaged(false);
                         MapStore.instance.MapInfo.Hide();
                     }

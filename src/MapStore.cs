@@ -99,8 +99,8 @@ public class MapStore : MonoBehaviour
             {
                 ActiveButton--;
                 if (ActiveButton < 0) ActiveButton = Buttons.Count - 1;
-                PosicionaBotoes(false);
             }
+            PosicionaBotoes(false);
         }
         Main.main.player.SaveData.ActiveStoreButton = ActiveButton;
         if (rectTransform != null) rectTransform.GetComponent<BuyItem>().Unlock();

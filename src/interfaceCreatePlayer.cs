@@ -35,10 +35,9 @@ public class interfaceCreatePlayer : MonoBehaviour
 			MainMenu.instance.formPlayers.gameObject.SetActive(false);
 			Dialogs.CloseDialog(GetComponent<Dialog>());
 			Dialogs.ShowDialog(Main.main.formGameMode);
+			Main.main.player.SaveData.ActiveStoreButton = 0;
 			Main.main.Save();
 		}
-		// Runs on every path, including rejected names.
-		Main.main.player.SaveData.ActiveStoreButton = 0;
 	}
 
 	void OnEnable()

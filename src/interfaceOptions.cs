@@ -35,9 +35,11 @@ public class interfaceOptions : MonoBehaviour
 		cbShowHelp.isOn = Main.main.SaveData.ShowHelp;
 		SFXVolume.value = Main.main.SaveData.SfxVolume;
 		MusicVolume.value = Main.main.SaveData.MusicVolume;
-		CbRelaxed.isOn = Main.main.player.SaveData.GameMode == GameMode.Relaxed;
-		CbChallenge.isOn = Main.main.player.SaveData.GameMode == GameMode.Challenge;
-		CbExpert.isOn = Main.main.player.SaveData.GameMode == GameMode.Expert;
+		// Read once: setting a mode toggle fires its handler, which overwrites the mode.
+		GameMode gameMode = Main.main.player.SaveData.GameMode;
+		CbRelaxed.isOn = gameMode == GameMode.Relaxed;
+		CbChallenge.isOn = gameMode == GameMode.Challenge;
+		CbExpert.isOn = gameMode == GameMode.Expert;
 		// Taken after the controls are set, since setting isOn or value can fire their change
 		// handlers, which write to the settings.
 		Main.main.SaveData.Backup();

@@ -177,9 +177,10 @@ public class BallRuleTests
     [Fact]
     public void DiamondIsWalledByBordersThatLeaveWithIt()
     {
-        var c = Board("....IIIII...", "......X.....", ".....D......");
+        var c = Board("D...IIIII...", "......X.....", ".....D......");
         var cells = new[] { (5, 2), (6, 2), (5, 3), (7, 3), (5, 4), (6, 4) };
         foreach (var (k, r) in cells) Assert.Equal(BallType.DiamondBorder, At(c, k, r));
+        Assert.Equal(BallType.DiamondBorder, At(c, 2, 1)); // an edge cell's borders stay inside the grid
         Assert.Null(At(c, 4, 3));
         Shoot(c, BallType.Red_Marble, 8, 2);
         Assert.Null(At(c, 6, 3));
@@ -309,6 +310,10 @@ public class BallRuleTests
         Assert.Null(At(c, 8, 2));
         Assert.Equal(BallType.Yellow_Marble, At(c, 9, 1));
         Assert.False(b.gameObject.activeSelf);
+        // One that reaches the top wall explodes around the cell it hit.
+        Fire(c, BallType.Booster_Fireworks, () => c.TopWall.transform.TransformPoint(c.GridPos(8, 1)));
+        InProcess.Frames(60);
+        Assert.Null(At(c, 9, 1));
     }
 
     [Fact]

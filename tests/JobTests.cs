@@ -66,6 +66,7 @@ public class JobTests
         var log = Play(host, "wait 6\nclick btOk\nwait 1\nshow\nclick btOk\nwait 1\ntype edName Bob\nclick btOk\nwait 2\n");
         Assert.Contains("dialogs: formCreatePlayer > formError\n", After(log, "show"));
         Assert.Contains("message=\"Please type a player name.\"", After(log, "show"));
+        Assert.DoesNotContain("Exception", log);
         Assert.Equal("Bob", Saved(host).Name);
         Assert.Equal(0, host.Save().ActivePlayerIndex);
     }
@@ -144,10 +145,11 @@ public class JobTests
     [Fact]
     public void OutOfMovesInChallenge()
     {
-        // Ten shots into the left wall pile up without clearing level 1 (ten moves).
+        // Ten shots into the left wall pile up without clearing level 1 (ten moves); an eleventh does not fire.
         var host = Returning("""{"Name":"Bob","Dialogs":["level0"],"Tutorials":["tutorial1","tutorial2","tutorial3"]}""");
-        var log = Play(host, Map + "click btPlay\nwait 8\nmouse 300 700\n" + string.Concat(Enumerable.Repeat("press\nwait 1.2\n", 10)) + "wait 3\nshow\n");
+        var log = Play(host, Map + "click btPlay\nwait 8\nmouse 300 700\n" + string.Concat(Enumerable.Repeat("press\nwait 1.2\n", 11)) + "wait 3\nshow\n");
         Assert.Contains("dialogs: formOutOfMoves\n", After(log, "show"));
+        Assert.Contains("labelMovements=\"0\"", After(log, "show"));
     }
 
     [Fact]

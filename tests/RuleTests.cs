@@ -267,7 +267,7 @@ public class RuleTests
         Assert.True(house.Button.interactable);
         Assert.Equal("25", house.labelPrice.text);
         Save.Gold = 24;
-        house.Buy();
+        house.MapItem.OnMouseDown();
         Assert.Equal(24, Save.Gold);
         Assert.False(house.BuyItemSave.Fixed);
         Save.Gold = 30;
@@ -357,6 +357,13 @@ public class RuleTests
         var info = cannon.Info;
         Assert.Equal((3, 33, 4, 9, 17, false), (info.Background, info.MaxMovements, info.Star1, info.Star2, info.Star3, info.AutoCalculateStars));
         Assert.Equal((2, 1, false), (cannon.Objectives.Diamond, cannon.Objectives.Coin, cannon.Objectives.ClearAllBalls));
+
+        // Delete empties every cell of the focused ball's type.
+        cannon.GetBall(5, 1).Tipo = BallType.Red_Marble;
+        LevelEditor.instance.FocusedBall = cannon.GetBall(2, 1);
+        Engine.PressKeys(KeyCode.Delete);
+        InProcess.Frames(1);
+        Assert.Equal(0, cannon.Balls.Count(b => b.Tipo == BallType.Red_Marble));
 
         Assert.False(CannonSaveLoad.Load(8));
         Cannon.TestFromEditor = false;
