@@ -32,7 +32,6 @@ public static class LevelScenes
 
     public static void Register()
     {
-        Engine.RegisterLayer("Wall", WallLayer);
         Engine.RegisterScene("level", BuildLevel);
         Engine.RegisterScene("leveleditor", BuildEditor);
         Engine.RegisterPrefab("Prefabs/prefab_LoadLevelButton", SaveLoadButton(true));
@@ -112,12 +111,11 @@ public static class LevelScenes
         lv.formMenu = menuDialog;
         Make.Buttons(menuDialog.transform, ("RestartLevel", menu.RestartLevel), ("Village", menu.Village), ("MainMenu", menu.MainMenu),
             ("Options", menu.Options), ("QuitGame", menu.QuitGame));
-        menuDialog.OkButton = menuDialog.EscapeButton = Make.Button("btOk", menuDialog.transform, menuDialog.CloseDialog);
+        Make.OkCancel(menuDialog, menuDialog.CloseDialog);
 
         lv.formOutOfMoves = Make.Dialog("formOutOfMoves", front.transform);
         Make.Label("labelOutOfMoves", lv.formOutOfMoves.transform, "Out of moves");
-        lv.formOutOfMoves.OkButton = Make.Button("RestartLevel", lv.formOutOfMoves.transform, menu.RestartLevel);
-        lv.formOutOfMoves.EscapeButton = Make.Button("Village", lv.formOutOfMoves.transform, menu.Village);
+        Make.OkCancel(lv.formOutOfMoves, menu.RestartLevel, menu.Village, "RestartLevel", "Village");
 
         var done = Make.Dialog("formLevelCompleted", front.transform);
         lv.formLevelCompleted = Make.Add<formLevelCompleted>(done.gameObject);
@@ -132,7 +130,7 @@ public static class LevelScenes
         lv.formTutorial.labelText = Make.Label("labelText", tutDialog.transform);
         lv.formTutorial.cbShowHelp = Make.Toggle("cbShowHelp", tutDialog.transform);
         lv.formTutorial.cbShowHelp.isOn = true;
-        tutDialog.OkButton = tutDialog.EscapeButton = Make.Button("TutorialClose", tutDialog.transform, lv.formTutorial.TutorialClose);
+        Make.OkCancel(tutDialog, lv.formTutorial.TutorialClose, null, "TutorialClose");
         foreach (var name in new[] { "ArrowCannon", "ArrowMovements", "ArrowGoals", "ArrowBall2" })
         {
             lv.formTutorial.Arrows.Add(Make.Add<ArrowHelp>(Make.Image(name, front.transform, "arrow").gameObject));

@@ -52,6 +52,13 @@ static class Make
         return b;
     }
 
+    // OK (Return) and Cancel (Escape); a dialog without Cancel takes Escape on OK.
+    public static void OkCancel(Dialog d, UnityAction ok, UnityAction cancel = null, string okName = "btOk", string cancelName = "btCancel")
+    {
+        d.OkButton = Button(okName, d.transform, ok);
+        d.EscapeButton = cancel == null ? d.OkButton : Button(cancelName, d.transform, cancel);
+    }
+
     // A row of buttons, each wired to its method.
     public static void Buttons(Transform parent, params (string name, UnityAction call)[] buttons)
     {

@@ -27,9 +27,8 @@ static class MenuScenes
         Engine.RegisterScene("loading", () => { Basics(); new GameObject("LoadingScreen").AddComponent<LoadingScreen>(); });
         Engine.RegisterScene("credits", CreditsScene);
         Engine.RegisterPrefab("Prefabs/formOptions", Options("formOptions"));
-        Engine.RegisterPrefab("Prefabs/formMobile", Options("formMobile"));
         var q = Form<formQuitGame>("formQuitGame", null, "Do you want to quit the game?", out var d);
-        OkCancel(d, q.QuitGame, q.CloseQuitGame);
+        Make.OkCancel(d, q.QuitGame, q.CloseQuitGame);
         Engine.RegisterPrefab("Prefabs/formQuitGame", d.gameObject);
         Engine.RegisterPrefab("Prefabs/formGameMode", GameModeForm());
         Engine.RegisterPrefab("Prefabs/prefab_loading", Make.Add<Loading>(Make.Obj("prefab_loading", null)).gameObject);
@@ -40,12 +39,11 @@ static class MenuScenes
         Engine.RegisterPrefab("Prefabs/LevelReplay", levelButton);
     }
 
-    // The main camera (orthographic, 360) and the EventSystem with its pointer module, as every scene has them.
+    // The main camera (orthographic, 360 by default) and the EventSystem with its pointer module, as every scene has them.
     public static void Basics()
     {
         var cam = Make.Add<Camera>(new GameObject("Main Camera"));
         cam.gameObject.tag = "MainCamera";
-        cam.orthographicSize = 360;
         cam.transform.position = new Vector3(0, 0, -10);
         var es = new GameObject("EventSystem");
         es.AddComponent<EventSystem>();
@@ -60,13 +58,6 @@ static class MenuScenes
         d = Make.Dialog(name, parent);
         if (title != null) Make.Label("Title", d.transform, title);
         return Make.Add<T>(d.gameObject);
-    }
-
-    // OK (Return) and Cancel (Escape); a dialog without Cancel takes Escape on OK.
-    static void OkCancel(Dialog d, UnityAction ok, UnityAction cancel = null)
-    {
-        d.OkButton = Make.Button("btOk", d.transform, ok);
-        d.EscapeButton = cancel == null ? d.OkButton : Make.Button("btCancel", d.transform, cancel);
     }
 
     static Toggle ModeToggle(string name, ToggleGroup group, UnityAction call)
@@ -90,7 +81,7 @@ static class MenuScenes
         o.CbRelaxed = ModeToggle("CbRelaxed", modes, o.Relaxed);
         o.CbChallenge = ModeToggle("CbChallenge", modes, o.Challenge);
         o.CbExpert = ModeToggle("CbExpert", modes, o.Expert);
-        OkCancel(d, o.Ok, o.Cancel);
+        Make.OkCancel(d, o.Ok, o.Cancel);
         return d.gameObject;
     }
 
@@ -99,7 +90,7 @@ static class MenuScenes
         var f = Form<formGameMode>("formGameMode", null, "Choose the game mode", out var d);
         var modes = Make.Add<ToggleGroup>(Make.Obj("Modes", d.transform));
         foreach (var mode in new[] { "Relaxed", "Challenge", "Expert" }) f.Group.Add(Make.Toggle(mode, modes.transform, null, modes));
-        OkCancel(d, f.Ok, f.Cancel);
+        Make.OkCancel(d, f.Ok, f.Cancel);
         return d.gameObject;
     }
 
@@ -160,7 +151,6 @@ static class MenuScenes
         config.Canvas = Make.Add<Canvas>(Make.Obj("Canvas", mainGo.transform));
         config.BuildVersion = Make.Label("BuildVersion", config.Canvas.transform);
         config.Black = Make.Image("Black", config.Canvas.transform);
-        config.Black.color = Color.black;
         Basics();
 
         var ui = Make.Add<Canvas>(Make.Obj("MenuCanvas", null)).transform;
@@ -286,7 +276,7 @@ static class MenuScenes
         pu.labelTitle = Make.Label("labelTitle", d.transform);
         pu.labelDescription = Make.Label("labelDescription", d.transform);
         for (int i = 1; i <= 4; i++) pu.PowerUpImages.Add(Make.Image("PowerUp" + i, d.transform, "powerup" + i).gameObject);
-        OkCancel(d, d.CloseDialog);
+        Make.OkCancel(d, d.CloseDialog);
 
         var fo = store.frameObjectives = Make.Dialog("frameObjectives", ui);
         Make.Label("Title", fo.transform, "Objectives");
@@ -298,12 +288,12 @@ static class MenuScenes
             o.labelObjective = Make.Label("labelObjective", b.transform);
             o.Completed = Make.Toggle("Completed", b.transform);
         }
-        OkCancel(fo, fo.CloseDialog);
+        Make.OkCancel(fo, fo.CloseDialog);
 
         var cp = Form<interfaceCreatePlayer>("formCreatePlayer", ui, "Enter your name", out d);
         menu.formCreatePlayer = d.gameObject;
         cp.edName = Make.Add<InputField>(Make.Image("edName", d.transform).gameObject);
-        OkCancel(d, cp.NewPlayerOk, cp.CloseNewPlayer);
+        Make.OkCancel(d, cp.NewPlayerOk, cp.CloseNewPlayer);
         cp.btCancel = d.EscapeButton;
 
         var pl = Form<MainMenu_Players>("formPlayers", ui, "Players", out d);
@@ -319,11 +309,11 @@ static class MenuScenes
         }
         pl.btDelete = Make.Button("btDelete", d.transform, pl.Delete);
         pl.btNew = Make.Button("btNew", d.transform, pl.New);
-        OkCancel(d, pl.Ok);
+        Make.OkCancel(d, pl.Ok);
         var dp = Form<formDeletePlayer>("dialogDeletePlayer", ui, null, out d);
         pl.dialogDeletePlayer = d;
         pl.deleteplayertext = Make.Label("deleteplayertext", d.transform);
-        OkCancel(d, dp.DeletePlayerOk, dp.DeletePlayerCancel);
+        Make.OkCancel(d, dp.DeletePlayerOk, dp.DeletePlayerCancel);
 
         var ml = Form<formMapLevels>("formMapLevels", ui, "Levels", out d);
         menu.formMapLevels = d.gameObject;
@@ -332,24 +322,24 @@ static class MenuScenes
         grid.cellSize = new Vector2(200, 120);
         grid.constraintCount = 2;
         ml.Prefab = levelButton;
-        OkCancel(d, d.CloseDialog);
+        Make.OkCancel(d, d.CloseDialog);
 
         var fm = Form<formMenu>("formMenu", ui, "Menu", out d);
         menu.formMenu = d;
         Make.Buttons(d.transform, ("QuitGame", fm.QuitGame), ("Options", fm.Options), ("MainMenu", fm.MainMenu),
             ("RestartLevel", fm.RestartLevel), ("Village", fm.Village));
-        OkCancel(d, d.CloseDialog);
+        Make.OkCancel(d, d.CloseDialog);
 
         var fx = Form<formExtras>("formExtras", ui, "Extras", out d);
         menu.formExtras = d;
         Make.Buttons(d.transform, ("TalesOfTheOrient", fx.TalesOfTheOrient), ("DreamsOfaGeisha", fx.DreamsOfaGeisha),
             ("JoanOfArc", fx.JoanOfArc), ("Privacy", fx.Privacy), ("Credits", fx.Credits));
-        OkCancel(d, d.CloseDialog);
+        Make.OkCancel(d, d.CloseDialog);
 
         var fe = Form<formError>("formError", ui, null, out d);
         menu.formError = fe;
         fe.message = Make.Label("message", d.transform);
-        OkCancel(d, fe.CloseError);
+        Make.OkCancel(d, fe.CloseError);
     }
 
     static void CreditsScene()

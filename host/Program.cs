@@ -100,9 +100,8 @@ public static class Program
         return true;
     }
 
-    // The text a key types into Input.inputString: digits and letters.
-    static string Character(KeyCode k) => k >= KeyCode.Alpha0 && k <= KeyCode.Alpha9 ? ((int)(k - KeyCode.Alpha0)).ToString()
-        : k >= KeyCode.A && k <= KeyCode.Z ? ((char)('a' + (k - KeyCode.A))).ToString() : string.Empty;
+    // The text a key types into Input.inputString: digits.
+    static string Character(KeyCode k) => k >= KeyCode.Alpha0 && k <= KeyCode.Alpha9 ? ((int)(k - KeyCode.Alpha0)).ToString() : string.Empty;
 
     static bool Missing(string name)
     {

@@ -65,7 +65,7 @@ public static class MapObjetives
     {
         MapStore.instance.ObjectiveTickCount = 0;
         ShowCards(true);
-        Dialogs.ShowDialog(MapStore.instance.frameObjectives, 0f, ShowEffect.Move);
+        MapStore.instance.Objectives();
     }
 
     /// <summary>

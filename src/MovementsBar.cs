@@ -25,7 +25,6 @@ public class MovementsBar : MonoBehaviour
 
     void Update()
     {
-        if (Cannon.instance == null || Cannon.instance.Statistics == null) return;
         int movesLeft = Cannon.instance.Info.MaxMovements - Cannon.instance.Statistics.Movements;
         DerrubouStar1 = Derruba(Star1, DerrubouStar1, movesLeft < Cannon.instance.Info.Star1);
         DerrubouStar2 = Derruba(Star2, DerrubouStar2, movesLeft < Cannon.instance.Info.Star2);

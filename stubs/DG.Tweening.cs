@@ -188,10 +188,10 @@ public static class ShortcutExtensions
     public static Tweener DOScale(this Transform t, Vector3 end, float d) => DOTween.V3(t, () => t.localScale, v => t.localScale = v, end, d);
 
     public static Tweener DOLocalMove(this Transform t, Vector3 end, float d, bool snapping = false) =>
-        DOTween.V3(t, () => t.localPosition, v => t.localPosition = snapping ? new Vector3(MathF.Round(v.x), MathF.Round(v.y), MathF.Round(v.z)) : v, end, d);
+        DOTween.V3(t, () => t.localPosition, v => t.localPosition = v, end, d);
 
     public static Tweener DOLocalMoveY(this Transform t, float end, float d, bool snapping = false) =>
-        DOTween.F(t, () => t.localPosition.y, y => { Vector3 p = t.localPosition; p.y = snapping ? MathF.Round(y) : y; t.localPosition = p; }, end, d);
+        DOTween.F(t, () => t.localPosition.y, y => { Vector3 p = t.localPosition; p.y = y; t.localPosition = p; }, end, d);
 
     public static Tweener DOMove(this Transform t, Vector3 end, float d) => DOTween.V3(t, () => t.position, v => t.position = v, end, d);
 

@@ -10,7 +10,7 @@ public class MasterAudio : MonoBehaviour
     public static bool IsWarming; // the plugin warms up inside its Awake, so this is never seen true
     public static float MasterVolumeLevel = 1, PlaylistMasterVolume = 1;
 
-    public static MasterAudio SafeInstance => live != null ? live : null;
+    public static MasterAudio SafeInstance => live;
 
     // The game loads the musicsfx scene once, so the audio object persists between scenes.
     void Awake()

@@ -1,5 +1,5 @@
-// Stands in for UnityEngine.Events: UnityEvent with runtime listeners (AddListener) and the persistent
-// listeners that Unity's Inspector stores (added here through UnityEditor.Events.UnityEventTools).
+// Stands in for UnityEngine.Events: UnityEvent with the persistent listeners that Unity's Inspector
+// stores (added here through UnityEditor.Events.UnityEventTools).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -21,21 +21,17 @@ class PersistentCall
 public abstract class UnityEventBase
 {
     List<PersistentCall> persistent = new List<PersistentCall>();
-    [NonSerialized] List<Delegate> runtime;
 
     public int GetPersistentEventCount() => persistent.Count;
 
     internal void AddPersistent(Delegate call, object arg) => persistent.Add(new PersistentCall { call = call, arg = arg });
 
-    protected void AddRuntime(Delegate call) => (runtime ??= new List<Delegate>()).Add(call);
-
-    // Persistent listeners first, then runtime ones; a persistent call with a fixed argument gets that argument,
+    // A persistent call with a fixed argument gets that argument,
     // one without parameters (AddVoidPersistentListener) gets none.
     protected void Fire(params object[] args)
     {
         foreach (PersistentCall p in persistent.ToArray())
             Call(p.call, p.arg != null ? new[] { p.arg } : p.call.Method.GetParameters().Length == 0 ? null : args);
-        if (runtime != null) foreach (Delegate d in runtime.ToArray()) Call(d, args);
     }
 
     static void Call(Delegate d, object[] args)
@@ -47,12 +43,10 @@ public abstract class UnityEventBase
 
 public class UnityEvent : UnityEventBase
 {
-    public void AddListener(UnityAction call) => AddRuntime(call);
     public void Invoke() => Fire();
 }
 
 public class UnityEvent<T0> : UnityEventBase
 {
-    public void AddListener(UnityAction<T0> call) => AddRuntime(call);
     public void Invoke(T0 arg0) => Fire(arg0);
 }

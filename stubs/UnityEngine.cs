@@ -686,16 +686,7 @@ namespace UnityEngine
             Engine.Sync(gameObject);
         }
 
-        public Transform Find(string n)
-        {
-            var t = this;
-            foreach (var part in n.Split('/'))
-            {
-                t = t.kids.Find(k => k.name == part);
-                if (t == null) return null;
-            }
-            return t;
-        }
+        public Transform Find(string n) => kids.Find(k => k.name == n);
 
         public Transform FindChild(string n) => Find(n);
 
@@ -747,7 +738,6 @@ namespace UnityEngine
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
         public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
         public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
         public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
         public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
@@ -777,7 +767,6 @@ namespace UnityEngine
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
@@ -884,7 +873,6 @@ namespace UnityEngine
         public static int RoundToInt(float f) => (int)Math.Round(f);
         public static int CeilToInt(float f) => (int)Math.Ceiling(f);
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
-        public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
         public static float Clamp01(float value) => Clamp(value, 0, 1);
     }
 
@@ -907,11 +895,10 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, Backspace, Tab, Return, Escape, Space, Delete, Home, End, Equals, Minus, LeftBracket, RightBracket,
-        UpArrow, DownArrow, LeftArrow, RightArrow, LeftControl, LeftAlt, LeftShift,
+        Return, Escape, Delete, Home, End, Equals, Minus, LeftBracket, RightBracket,
+        UpArrow, DownArrow, LeftArrow, RightArrow, LeftControl, LeftAlt,
         Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12
+        A, B, C, E, F, G, L, M, N, Q, R, S, T, U, V, W, Y, Z, F3, F4, F5
     }
 
     public static class Input
@@ -1018,7 +1005,7 @@ namespace UnityEngine
     {
         internal static readonly Dictionary<string, int> names = new Dictionary<string, int>
         {
-            ["Default"] = 0, ["TransparentFX"] = 1, ["Ignore Raycast"] = 2, ["Water"] = 4, ["UI"] = 5
+            ["Default"] = 0, ["UI"] = 5
         };
         public int value;
         public static implicit operator int(LayerMask mask) => mask.value;
@@ -1076,25 +1063,22 @@ namespace UnityEngine
     {
         public Color startColor = Color.white;
         public uint randomSeed;
-        internal bool playing = true;
-        public void Stop() => playing = false;
+        public void Stop() { }
     }
 
     public class Animator : Behaviour
     {
         [NonSerialized] readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        internal string state = "";
         public float speed = 1;
         public void SetBool(string name, bool value) => bools[name] = value;
         public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(state);
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => default;
     }
 
     public struct AnimatorStateInfo
     {
-        readonly string name;
-        internal AnimatorStateInfo(string name) { this.name = name; }
-        public bool IsName(string name) => this.name == name;
+        // The stand-in's animators play no named states.
+        public bool IsName(string name) => false;
     }
 
     public class Canvas : Behaviour
@@ -1123,9 +1107,9 @@ namespace UnityEngine
         public static TouchScreenKeyboard Open(string text) => new TouchScreenKeyboard();
     }
 
-    public enum RigidbodyInterpolation2D { None, Interpolate, Extrapolate }
+    public enum RigidbodyInterpolation2D { None, Interpolate }
 
-    public enum ForceMode2D { Force, Impulse }
+    public enum ForceMode2D { Impulse }
 
     public class Rigidbody2D : Component
     {
@@ -1134,8 +1118,7 @@ namespace UnityEngine
         public Vector2 velocity;
         public float gravityScale = 1;
         public RigidbodyInterpolation2D interpolation;
-        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) =>
-            velocity += mode == ForceMode2D.Impulse ? force : force * Time.fixedDeltaTime;
+        public void AddForce(Vector2 force, ForceMode2D mode) => velocity += force;
     }
 
     public class Collider2D : Behaviour
@@ -1292,7 +1275,6 @@ namespace UnityEngine
         public Vector2 point, normal;
         public float distance;
         public Collider2D collider;
-        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
     public static class Physics2D

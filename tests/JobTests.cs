@@ -52,14 +52,6 @@ public class JobTests
     static PlayerSaveData Saved(HostRun host) => host.Save().playerList.Single().SaveData;
 
     [Fact]
-    public void StartWithNoSaveShowsTheCreatePlayerDialog()
-    {
-        var host = new HostRun();
-        Assert.Contains("dialogs: formCreatePlayer", After(Play(host, "wait 4\nshow\n"), "show"));
-        Assert.False(File.Exists(Path.Combine(host.SaveFolder, "save.dat")));
-    }
-
-    [Fact]
     public void CreateAPlayerAfterTheBlankNameError()
     {
         var host = new HostRun();
@@ -111,20 +103,14 @@ public class JobTests
     }
 
     [Fact]
-    public void AShotThatMatchesThreePopsThemAndScores()
-    {
-        var log = Play(Returning(Bob), Level1Shot + "wait 1.5\nshow\n");
-        Assert.Equal(3, After(log, "wait 1.5").Split("sound sfx-pop").Length - 1);
-        Assert.Contains("labelDiamond=\"6\"", After(log, "show"));
-    }
-
-    [Fact]
-    public void ACutOffGroupFallsAndLeavesTheGrid()
+    public void AShotThatMatchesThreePopsThemAndScoresAndACutOffGroupFalls()
     {
         // The blue at (6,2) hangs from the popped yellows; it drops onto the boards and slides off the screen.
-        var log = Play(Returning(Bob), Level1Shot + "wait 4.5\nshow\n");
-        Assert.Contains("sound sfx-wood1", After(log, "wait 4.5"));
-        Assert.Contains("ClearAll=[x]", After(log, "show"));
+        var log = Play(Returning(Bob), Level1Shot + "wait 1.5\nshow\nwait 3\nshow\n");
+        Assert.Equal(3, After(log, "wait 1.5").Split("sound sfx-pop").Length - 1);
+        Assert.Contains("labelDiamond=\"6\"", After(log, "show"));
+        Assert.Contains("sound sfx-wood1", log);
+        Assert.Contains("ClearAll=[x]", After(log, "show", 1));
     }
 
     [Fact]

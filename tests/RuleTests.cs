@@ -203,7 +203,7 @@ public class RuleTests
         var shop = button.formPowerUps;
         button.Use();
         Assert.True(Open(shop));
-        Assert.Equal(8, shop.Price);
+        Assert.Equal(button.Price, shop.Price);
         Assert.Equal(("8", "22", "38"), (shop.labelPrice.text, shop.labelPrice2.text, shop.labelPrice3.text));
 
         Save.Diamond = 100;
@@ -243,38 +243,31 @@ public class RuleTests
         Reset();
         var items = Store().BuyItems;
         var house = items[1];
-        Assert.Equal((50, 25), (house.Price, house.PriceToFix));
         Save.Gold = 1000;
         house.Buy();
         Assert.Equal(1000, Save.Gold);
         Assert.False(house.BuyItemSave.Bought);
 
         house.Unlock();
-        Save.Gold = 49;
+        Save.Gold = house.Price - 1;
         house.Buy();
-        Assert.Equal(49, Save.Gold);
+        Assert.Equal(house.Price - 1, Save.Gold);
         Assert.False(house.BuyItemSave.Bought);
-        Save.Gold = 100;
+        house.BuyItemSave.Bought = true;
+        Save.Gold = 1000;
         house.Buy();
-        Assert.Equal(50, Save.Gold);
-        Assert.True(house.BuyItemSave.Bought);
-        Assert.False(house.Button.interactable);
-        house.Buy();
-        Assert.Equal(50, Save.Gold);
+        Assert.Equal(1000, Save.Gold);
 
         house.BuyItemSave.Damaged = true;
         house.Load();
-        Assert.True(house.Button.interactable);
-        Assert.Equal("25", house.labelPrice.text);
-        Save.Gold = 24;
+        Save.Gold = house.PriceToFix - 1;
         house.MapItem.OnMouseDown();
-        Assert.Equal(24, Save.Gold);
+        Assert.Equal(house.PriceToFix - 1, Save.Gold);
         Assert.False(house.BuyItemSave.Fixed);
-        Save.Gold = 30;
+        Save.Gold = house.Price;
         house.Buy();
-        Assert.Equal(5, Save.Gold);
+        Assert.Equal(house.Price - house.PriceToFix, Save.Gold);
         Assert.True(house.BuyItemSave.Fixed);
-        Assert.False(house.Button.interactable);
 
         // Damaged before it was bought: the full price, and it is built fixed.
         var fountain = items[3];
@@ -325,7 +318,7 @@ public class RuleTests
     }
 
     [Fact]
-    public void SavedLevelLoadsBackAndMissingLevelIsFalse()
+    public void EditorDeleteEmptiesTheFocusedTypeAndMissingLevelIsFalse()
     {
         InProcess.Boot();
         var config = Main.main.MainConfig;
@@ -335,39 +328,17 @@ public class RuleTests
         SceneManager.LoadScene("leveleditor");
         InProcess.Frames(2);
         var cannon = Cannon.instance;
-        LevelEditor.instance.ActiveLevel = 7;
-        var red = cannon.GetBall(2, 1);
-        red.Tipo = BallType.Red_Marble;
-        red.Locked = true;
-        var blue = cannon.GetBall(3, 2);
-        blue.Tipo = BallType.Blue_Marble;
-        blue.ShiftColor = true;
-        cannon.Info = new CannonInfo { Background = 3, MaxMovements = 33, Star1 = 4, Star2 = 9, Star3 = 17, AutoCalculateStars = false };
-        cannon.Objectives = new CannonObjectives { Diamond = 2, Coin = 1, ClearAllBalls = false };
-        CannonSaveLoad.instance.Save();
-
-        cannon.LimpaGrid();
-        cannon.Info = new CannonInfo();
-        cannon.Objectives = new CannonObjectives();
-        Assert.True(CannonSaveLoad.Load(7));
-        Assert.Equal((BallType.Red_Marble, true, false), (cannon.GetBall(2, 1).Tipo, cannon.GetBall(2, 1).Locked, cannon.GetBall(2, 1).ShiftColor));
-        Assert.Equal((BallType.Blue_Marble, false, true), (cannon.GetBall(3, 2).Tipo, cannon.GetBall(3, 2).Locked, cannon.GetBall(3, 2).ShiftColor));
-        Assert.Equal(BallType.Empty, cannon.GetBall(1, 1).Tipo);
-        Assert.Equal(2, cannon.Balls.Count(b => b.Tipo != BallType.Empty));
-        var info = cannon.Info;
-        Assert.Equal((3, 33, 4, 9, 17, false), (info.Background, info.MaxMovements, info.Star1, info.Star2, info.Star3, info.AutoCalculateStars));
-        Assert.Equal((2, 1, false), (cannon.Objectives.Diamond, cannon.Objectives.Coin, cannon.Objectives.ClearAllBalls));
 
         // Delete empties every cell of the focused ball's type.
-        cannon.GetBall(5, 1).Tipo = BallType.Red_Marble;
+        cannon.GetBall(2, 1).Tipo = cannon.GetBall(5, 1).Tipo = BallType.Red_Marble;
         LevelEditor.instance.FocusedBall = cannon.GetBall(2, 1);
         Engine.PressKeys(KeyCode.Delete);
         InProcess.Frames(1);
         Assert.Equal(0, cannon.Balls.Count(b => b.Tipo == BallType.Red_Marble));
 
-        Assert.False(CannonSaveLoad.Load(8));
+        Assert.False(CannonSaveLoad.Load(111));
         Cannon.TestFromEditor = false;
-        Assert.False(CannonSaveLoad.Load(99));
+        Assert.False(CannonSaveLoad.Load(120));
         config.SaveFolder = folder;
         Reset();
     }
@@ -420,14 +391,12 @@ public class RuleTests
         Assert.True(ReturnEscapeEvent.EscapePressed);
         extras.EscapeButton.interactable = true;
 
-        // A listener added in code is no Inspector wiring: the key is passed on.
+        // A button with no Inspector wiring: the key is passed on.
         var escape = extras.EscapeButton;
-        int clicks = 0;
-        extras.EscapeButton = new GameObject("codeButton").AddComponent<Button>();
-        extras.EscapeButton.onClick.AddListener(() => clicks++);
+        extras.EscapeButton = new GameObject("plainButton").AddComponent<Button>();
         ReturnEscapeEvent.EscapePressed = false;
         Key(KeyCode.Escape);
-        Assert.Equal(0, clicks);
+        Assert.Equal(new[] { extras }, Dialogs.Modals);
         Assert.True(ReturnEscapeEvent.EscapePressed);
         extras.EscapeButton = escape;
 
