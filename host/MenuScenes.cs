@@ -190,6 +190,7 @@ static class MenuScenes
         Make.Button("Quit", fp, menu.Quit);
         Make.Button("ChangePlayer", fp, menu.ChangePlayer);
         Make.Button("Extras", fp, menu.Extras);
+        Make.Button("Credits", fp, menu.Credits);
         menu.btLevelEditor = R(Make.Button("LevelEditor", fp, menu.LevelEditor));
         control.frameWelcome = Make.Image("frameWelcome", ui).rectTransform;
         menu.edWelcome = Make.Label("edWelcome", control.frameWelcome);
@@ -280,9 +281,11 @@ static class MenuScenes
 
         var fo = store.frameObjectives = Make.Dialog("frameObjectives", ui);
         Make.Label("Title", fo.transform, "Objectives");
-        for (int i = 1; i <= 6; i++)
+        // A card for each store item, four to a row.
+        for (int i = 1; i <= Items.Length; i++)
         {
             var b = Make.Button("Objective" + i, fo.transform, null);
+            b.transform.localPosition = new Vector3(-480 + (i - 1) % 4 * 320, 250 - (i - 1) / 4 * 90, 0);
             var o = Make.Add<MapObjective>(b.gameObject);
             UnityEventTools.AddPersistentListener(b.onClick, o.FocaObjectiveButton);
             o.labelObjective = Make.Label("labelObjective", b.transform);

@@ -43,9 +43,11 @@ public static class Program
             case "wait" when a.Length == 2:
                 for (int i = (int)Math.Round(Num(a[1]) * 60); i > 0; i--) Engine.Frame();
                 return true;
-            case "click" when a.Length == 2:
+            case "click" when a.Length >= 2:
                 var go = Find(a[1]);
                 if (go == null) return Missing(a[1]);
+                var held = Keys(a.Skip(2));
+                if (held == null) return false;
                 // A UI control must be on screen and not covered by the top dialog's backdrop.
                 var top = Dialogs.Modals.LastOrDefault();
                 if (go.GetComponent<Selectable>() != null && !OnScreen(go.transform))
@@ -53,7 +55,10 @@ public static class Program
                 else if (go.GetComponent<Selectable>() != null && top != null && !Under(go.transform, top.transform))
                     Console.WriteLine("error: " + a[1] + " is behind the dialog " + top.name);
                 else
+                {
+                    Engine.HoldKeys(held);
                     Engine.Click(go);
+                }
                 break;
             case "type" when a.Length >= 2:
                 var field = Find(a[1])?.GetComponent<InputField>();
@@ -67,14 +72,13 @@ public static class Program
                 slider.value = Num(a[2]);
                 break;
             case "key" when a.Length >= 2:
-                var keys = new List<KeyCode>();
-                foreach (var k in a.Skip(1))
-                {
-                    if (!Enum.TryParse(k, true, out KeyCode code)) return false;
-                    keys.Add(code);
-                }
-                Engine.PressKeys(keys.ToArray());
+                var keys = Keys(a.Skip(1));
+                if (keys == null) return false;
+                Engine.PressKeys(keys);
                 Engine.TypeText(string.Concat(keys.Select(Character)));
+                break;
+            case "wheel" when a.Length == 2:
+                Engine.Scroll(Num(a[1]));
                 break;
             case "mouse" when a.Length == 3:
                 Engine.MoveMouse(new Vector3(Num(a[1]), Num(a[2]), 0));
@@ -98,6 +102,18 @@ public static class Program
         }
         Engine.Frame();
         return true;
+    }
+
+    // Unity KeyCode names; null when one is no key.
+    static KeyCode[] Keys(IEnumerable<string> names)
+    {
+        var keys = new List<KeyCode>();
+        foreach (var k in names)
+        {
+            if (!Enum.TryParse(k, true, out KeyCode code)) return null;
+            keys.Add(code);
+        }
+        return keys.ToArray();
     }
 
     // The text a key types into Input.inputString: digits.

@@ -50,6 +50,10 @@ namespace UnityEngine
             foreach (var k in keys) { Input.down.Add(k); Input.held.Add(k); }
         }
 
+        public static void HoldKeys(params KeyCode[] keys) => Input.held.UnionWith(keys);
+
+        public static void Scroll(float delta) => Input.scroll = delta;
+
         public static void MoveMouse(Vector3 screenPoint)
         {
             Input.mouseDX += screenPoint.x - Input.mousePosition.x;
@@ -905,7 +909,7 @@ namespace UnityEngine
     {
         internal static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>();
         internal static readonly bool[] mDown = new bool[3], mHeld = new bool[3], mUp = new bool[3];
-        internal static float mouseDX;
+        internal static float mouseDX, scroll;
         public static Vector3 mousePosition { get; internal set; } = new Vector3(640, 360, 0);
         public static string inputString { get; internal set; } = "";
         public static bool GetKey(KeyCode key) => held.Contains(key);
@@ -913,7 +917,7 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => mHeld[button];
         public static bool GetMouseButtonDown(int button) => mDown[button];
         public static bool GetMouseButtonUp(int button) => mUp[button];
-        public static float GetAxis(string axisName) => axisName == "Mouse X" ? mouseDX : 0;
+        public static float GetAxis(string axisName) => axisName == "Mouse X" ? mouseDX : axisName == "Mouse ScrollWheel" ? scroll : 0;
 
         internal static void EndFrame()
         {
@@ -921,7 +925,7 @@ namespace UnityEngine
             held.Clear();
             Array.Clear(mDown);
             Array.Clear(mUp);
-            mouseDX = 0;
+            mouseDX = scroll = 0;
             inputString = "";
         }
     }

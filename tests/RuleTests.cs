@@ -314,6 +314,17 @@ public class RuleTests
         Assert.False(S(0).NeedShowObjectiveCompleted);
         Assert.False(S(1).NeedShowObjectiveToFixCompleted);
         Assert.False(MapObjetives.NeedShow());
+
+        // Every item to buy: each gets a card, and once shown none is pending.
+        foreach (var item in items)
+        {
+            item.BuyItemSave.Unlocked = true;
+            item.BuyItemSave.Bought = false;
+        }
+        Assert.Equal(items.Count, MapObjetives.Total());
+        MapObjetives.ShowObjectives();
+        Assert.Equal(items.Count, cards.Count(c => c.gameObject.activeSelf));
+        Assert.False(MapObjetives.NeedShow());
         Reset();
     }
 
