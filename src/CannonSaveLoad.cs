@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// Level files are the JSON of a CannonLevelSave: "&lt;SaveFolder&gt;/levels/&lt;n&gt;.txt" for
-/// the editor and external levels, the TextAsset "Levels/&lt;n&gt;" for the shipped ones.
+/// the editor, and in play for external levels or after the editor when that file exists; else
+/// the shipped TextAsset "Levels/&lt;n&gt;".
 /// </summary>
 public class CannonSaveLoad
 {
@@ -29,7 +30,7 @@ public class CannonSaveLoad
     public static bool Load(int _level)
     {
         string json;
-        if (Main.main.MainConfig.ExternalLevels || Cannon.TestFromEditor)
+        if (Cannon.instance.LevelEditor || ((Main.main.MainConfig.ExternalLevels || Cannon.TestFromEditor) && File.Exists(LevelPath(_level))))
         {
             if (!File.Exists(LevelPath(_level))) return false;
             json = File.ReadAllText(LevelPath(_level));
