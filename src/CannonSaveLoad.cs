@@ -4,8 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// Level files are the JSON of a CannonLevelSave: "&lt;SaveFolder&gt;/levels/&lt;n&gt;.txt" for
-/// the editor, and in play for external levels or after the editor when that file exists; else
-/// the shipped TextAsset "Levels/&lt;n&gt;".
+/// the editor and external levels when that file exists, else the shipped TextAsset "Levels/&lt;n&gt;".
 /// </summary>
 public class CannonSaveLoad
 {
@@ -30,9 +29,8 @@ public class CannonSaveLoad
     public static bool Load(int _level)
     {
         string json;
-        if (Cannon.instance.LevelEditor || ((Main.main.MainConfig.ExternalLevels || Cannon.TestFromEditor) && File.Exists(LevelPath(_level))))
+        if ((Main.main.MainConfig.ExternalLevels || Cannon.TestFromEditor) && File.Exists(LevelPath(_level)))
         {
-            if (!File.Exists(LevelPath(_level))) return false;
             json = File.ReadAllText(LevelPath(_level));
         }
         else

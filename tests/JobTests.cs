@@ -184,9 +184,10 @@ public class JobTests
     [Fact]
     public void TheEditorSavesALevelToASlotAndLoadsItBack()
     {
-        // A nugget painted at (1,1), saved to slot 5; New clears the board, Load 5 brings it back.
+        // On a new board scrolled to its top, a nugget painted at (1,1), saved to slot 5; New clears the board,
+        // Load 5 brings it back.
         var host = Returning(Bob).With("LevelEditor");
-        var log = Play(host, "wait 6\nclick LevelEditor\nwait 4\nkey Alpha6\nmouse 378 710\npress\nclick btSave\nwait 1\nclick 5\n" +
+        var log = Play(host, "wait 6\nclick LevelEditor\nwait 4\nclick btNew\nwait 1\nkey Home\nwait 1\nkey Alpha6\nmouse 378 710\npress\nclick btSave\nwait 1\nclick 5\n" +
             "wait 1\nclick btNew\nwait 1\nclick btLoad\nwait 1\nclick 5\nwait 1\nshow\n");
         var level = JObject.Parse(File.ReadAllText(Path.Combine(host.SaveFolder, "levels", "5.txt")));
         Assert.Equal((int)BallType.Nugget, (int)level["Grid"][0][0]["BallType"]);
@@ -197,10 +198,8 @@ public class JobTests
     [Fact]
     public void TheEditorsPlayTest()
     {
-        // Level 1 opened in the editor with one more move, played, and back to the editor.
+        // The shipped level 1 opened in the editor with one more move, played, and back to the editor.
         var host = Returning(Bob).With("LevelEditor");
-        Directory.CreateDirectory(Path.Combine(host.SaveFolder, "levels"));
-        File.Copy(Path.Combine(host.Folder, "Resources", "Levels", "1.txt"), Path.Combine(host.SaveFolder, "levels", "1.txt"));
         var log = Play(host, "wait 6\nclick LevelEditor\nwait 4\nclick cbAutoCalculateStars\nclick btPlusMaxMoves\nclick btPlay\nwait 8\n" +
             "click TutorialClose\nwait 1\nshow\nclick btBackToEditor\nwait 5\nshow\n");
         Assert.Contains("labelMovements=\"11\"", After(log, "show"));
