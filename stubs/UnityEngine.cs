@@ -47,7 +47,8 @@ namespace UnityEngine
 
         public static void PressKeys(params KeyCode[] keys)
         {
-            foreach (var k in keys) { Input.down.Add(k); Input.held.Add(k); }
+            Input.down.UnionWith(keys);
+            HoldKeys(keys);
         }
 
         public static void HoldKeys(params KeyCode[] keys) => Input.held.UnionWith(keys);
