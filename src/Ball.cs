@@ -382,7 +382,11 @@ public class Ball : MonoBehaviour {
 			if (!Cannon.instance.IceBalls.Contains (this))
 				Cannon.instance.IceBalls.Add (this);
 			break;
-		case BallType.Bubble: this.Sprite.sprite = Cannon.instance.getSprite ("bubble_empty"); Cannon.instance.Bubbles.Add (this); break;
+		case BallType.Bubble:
+			this.Sprite.sprite = Cannon.instance.getSprite ("bubble_empty");
+			if (!Cannon.instance.Bubbles.Contains (this))
+				Cannon.instance.Bubbles.Add (this);
+			break;
 		case BallType.Iron: this.Sprite.sprite = Cannon.instance.getSprite ("block_steel"); break;
 		case BallType.Stone: this.Sprite.sprite = Cannon.instance.getSprite ("blocker_rock"); break;
 		case BallType.Nugget: this.Sprite.sprite = Cannon.instance.getSprite ("pepita" + Random.Range (1, 4)); break;
@@ -577,7 +581,7 @@ public class Ball : MonoBehaviour {
 					while (Cannon.instance.AvailableBalls.Count > 1 && _NewType == BallToChange) {
 						_NewType = Cannon.instance.AvailableBalls [Random.Range (0, Cannon.instance.AvailableBalls.Count)];
 					}
-					Cannon.instance.AvailableBalls.RemoveAt (Cannon.instance.AvailableBalls.IndexOf (BallToChange));
+					Cannon.instance.AvailableBalls.Remove (BallToChange);
 					for (int col = 0; col <= Cannon.instance.GridSize.x - 1; col++) {
 						for (int row = 0; row <= Cannon.instance.GridSize.y - 1; row++) {
 							Ball _Ball = Cannon.instance.Grid [col, row];
@@ -830,7 +834,7 @@ public class Ball : MonoBehaviour {
 		} else {
 			col -= 1;
 		}
-		if (Cannon.instance.GetBall (_col, _row)) {
+		if (Cannon.instance.GetBall (col, row)) {
 			return false;
 		}
 		_col = col;
@@ -1516,8 +1520,8 @@ public class Ball : MonoBehaviour {
 			return;
 		}
 		Ball _ball = Cannon.instance.Grid [col - 1, row - 1];
-		if (_ball != null & !_BolasQueJaChecou.Contains (this)) {
-			_BolasQueJaChecou.Add (this);
+		if (_ball != null & !_BolasQueJaChecou.Contains (_ball)) {
+			_BolasQueJaChecou.Add (_ball);
 			if (_ball.EstaGrudadaNoTopo ()) {
 				EstaGrudado = true;
 			}
@@ -1619,7 +1623,6 @@ public class Ball : MonoBehaviour {
 			} else {
 				BallSelected.gameObject.SetActive (LevelEditor.instance.FocusedBall == this);
 			}
-			BallSelected.gameObject.SetActive (false);
 		}
 		// Only when running inside the Unity editor: holding the right button over a resting ball
 		// drops it.
@@ -1677,7 +1680,7 @@ public class Ball : MonoBehaviour {
 	/// The new bubble grows from scale 0 to full size over 0.5 s.
 	/// </summary>
 	public bool CheckSpawnBubble (int Col, int Row) {
-		if (Col > 0 && Row > 0) {
+		if (!Cannon.instance.OutOfBounds (Col, Row)) {
 			if (Cannon.instance.Grid [Col - 1, Row - 1] == null || Cannon.instance.Grid [Col - 1, Row - 1].Tipo == BallType.Empty) {
 				if (PodeBola (Col, Row)) {
 					Ball ball = Cannon.instance.SpawnBall (Col, Row, false);

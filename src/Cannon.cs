@@ -108,15 +108,19 @@ public class Cannon : MonoBehaviour {
 	/// DistanceAnim runs 0 to 1 over 0.25 s, repeating forever. This replaces its initial 30.
 	/// </summary>
 	public void OnEnable() {
-		StartCoroutine(SlowUpdate());
+		StartCoroutine(SlowUpdateRoutine = SlowUpdate());
 		DistanceAnim = 0;
 		DOTween.To(() => DistanceAnim, x => DistanceAnim = x, 1,0.25f)
 		.SetEase(Ease.Linear)
-		.SetLoops(-1, LoopType.Restart);
+		.SetLoops(-1, LoopType.Restart)
+		.SetTarget(this);
 	}
 
+	IEnumerator SlowUpdateRoutine;
+
 	public void OnDisable() {
-		StopCoroutine(SlowUpdate());
+		StopCoroutine(SlowUpdateRoutine);
+		DOTween.Kill(this);
 	}
 
 	void Awake() {
@@ -594,7 +598,6 @@ public class Cannon : MonoBehaviour {
     			CanFire = true;	
     		}
     	});
-		if (AvailableBalls.Count > 0) Ball2.Tipo = AvailableBalls[UnityEngine.Random.Range(0,AvailableBalls.Count)];
     	Ball2.UpdateBallType();
    		// The next ball gets a smaller collider radius of 10.
    		Ball2.GetComponent<CircleCollider2D>().radius = 10f;

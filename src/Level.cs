@@ -129,8 +129,6 @@ public class Level : MonoBehaviour
         if (!Cannon.LevelEditor)
             Cannon.StartCoroutine(Cannon.CheckLastActiveBall());
 
-        StartCoroutine(Cannon.instance.CheckLastActiveBall());
-
         // A level whose last active ball sits below -100 first scrolls the wall to MinOffSet over
         // 2 s after a 1 s delay, then starts. Otherwise it starts at once.
         if (Cannon.LastActiveBall.transform.position.y < -100)
@@ -139,7 +137,7 @@ public class Level : MonoBehaviour
             StartLevelNow();
     }
 
-    public void OnDisabled()
+    public void OnDisable()
     {
         instance = null;
         DOTween.KillAll();
@@ -179,7 +177,7 @@ public class Level : MonoBehaviour
             PotOfGold.transform.parent.gameObject.SetActive(Cannon.Objectives.PotOfGold > 0);
             ClearAll.transform.parent.gameObject.SetActive(Cannon.Objectives.ClearAllBalls);
 
-            int Count = (Nugget.transform.parent.gameObject.activeSelf ? 1 : 0) + (Diamond.transform.parent.gameObject.activeSelf ? 1 : 0) + (Coin.transform.parent.gameObject.activeSelf ? 1 : 0) + (PotOfGold.transform.parent.gameObject.activeSelf ? 1 : 0) + (ClearAll.transform.parent.gameObject.activeSelf ? 1 : 0);
+            int Count = (Nugget.transform.parent.gameObject.activeSelf ? 1 : 0) + (Nugget_Diamond.transform.parent.gameObject.activeSelf ? 1 : 0) + (Diamond.transform.parent.gameObject.activeSelf ? 1 : 0) + (Coin.transform.parent.gameObject.activeSelf ? 1 : 0) + (PotOfGold.transform.parent.gameObject.activeSelf ? 1 : 0) + (ClearAll.transform.parent.gameObject.activeSelf ? 1 : 0);
 
             // Cells are 54 high for three goals or fewer and 40 when there are more.
             GoalsGroup.cellSize = new Vector2(77, Count<=3 ? 54:40);
@@ -225,7 +223,7 @@ public class Level : MonoBehaviour
     {
         // Requires two or fewer balls on every level, whatever ClearAllBalls says. ClearAll in
         // FixedUpdate uses the same threshold.
-        return (Cannon.Statistics.Nugget >= Cannon.Objectives.Nugget && Cannon.Statistics.NuggetDiamond >= Cannon.Objectives.NuggetDiamond && Cannon.Statistics.Diamond >= Cannon.Objectives.Diamond && Cannon.Balls.Count <= 2); // Basta RESTAR UM BALL
+        return (Cannon.Statistics.Nugget >= Cannon.Objectives.Nugget && Cannon.Statistics.NuggetDiamond >= Cannon.Objectives.NuggetDiamond && Cannon.Statistics.Diamond >= Cannon.Objectives.Diamond && Cannon.Statistics.Coin >= Cannon.Objectives.Coin && Cannon.Statistics.PotOfGold >= Cannon.Objectives.PotOfGold && Cannon.Balls.Count <= 2); // Basta RESTAR UM BALL
     }
 
     public void BackToEditor()

@@ -38,7 +38,6 @@ public class NuggetBonusDiamond : MonoBehaviour
 		transform.localScale = Vector3.one * 0.7f;
 		transform.DOScale(Vector3.one * 1.1f, 1).SetEase(Ease.OutBounce);
 		transform.DOScale(Vector3.zero, 1).SetEase(Ease.InBack).SetDelay(1);
-		labelValue.DOFade(0,0.5f).SetDelay(1);
 		// DiamondScore is credited only when this fly-to-counter tween ends, two seconds after
 		// spawn. The object then goes back to the pool and the coin sound plays.
 		transform.DOMove(Level.instance.DiamondSprite.transform.position, 1).SetEase(Ease.OutSine).SetDelay(1).OnComplete(()=>

@@ -25,11 +25,12 @@ public class labelCounter : MonoBehaviour
 			}
 			else if (_oldvalue != _value)
 			{
+				DOTween.Kill(this);
 				DOTween.To(()=>_oldvalue, x=>
 				{
 					_value = x;
 					updatelabel(_value);
-				}, _value, 1);
+				}, _value, 1).SetTarget(this);
 			}
 		}
 	}

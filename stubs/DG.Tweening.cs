@@ -169,6 +169,7 @@ public static class TweenSettingsExtensions
     public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
     public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween { t.loops = loops; t.loopType = loopType; return t; }
     public static T SetRelative<T>(this T t) where T : Tween { t.relative = true; return t; }
+    public static T SetTarget<T>(this T t, object target) where T : Tween { t.target = target; return t; }
     public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
     public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { t.onStart = action; return t; }
     public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }

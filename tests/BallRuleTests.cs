@@ -96,6 +96,11 @@ public class BallRuleTests
         Assert.False(green.InGrid); Assert.True(green.Body.gravityScale > 0);
         Assert.False(blue.InGrid); Assert.True(blue.Body.gravityScale > 0);
         for (int r = 2; r <= 5; r++) Assert.Equal(BallType.Iron, At(c, 5, r));
+        // The ball at (5,3) is held from the top through its second neighbour; the first, (4,3), leads nowhere.
+        c = Board(".....G", ".....G", "...RBG");
+        var (seen, held) = (new List<Ball>(), false);
+        c.Grid[4, 2].CheckEstaGrudadoComUmaBolaQueChegaNoTopo(ref seen, ref held);
+        Assert.True(held);
     }
 
     [Fact]
@@ -123,6 +128,14 @@ public class BallRuleTests
         col = 1; row = 13;
         Assert.False(c.RightValid(ref col, ref row));
         Assert.True(c.DownRightValid(ref col, ref row));
+        // A ball may move to the free cell beside it on the row above, not to a taken one.
+        var ball = c.SpawnBall(5, 3);
+        col = 5; row = 3;
+        Assert.True(ball.PodeCairEsquerdaDireita(ref col, ref row, true));
+        Assert.Equal((6, 2), (col, row));
+        c.SpawnBall(6, 2);
+        col = 5; row = 3;
+        Assert.False(ball.PodeCairEsquerdaDireita(ref col, ref row, true));
     }
 
     [Fact]
@@ -199,6 +212,10 @@ public class BallRuleTests
         Shoot(c, BallType.Blue_Marble, 5, 2);
         Assert.Equal(BallType.Bubble, At(c, 9, 1));
         Assert.Null(At(c, 2, 1));
+        // A bubble in the last column, with its left neighbour taken, grows into the row below, not past the edge.
+        c = Board("..........YU");
+        Assert.True(c.Grid[11, 0].SpawnMoreBubble());
+        Assert.Equal(BallType.Bubble, At(c, 11, 2));
     }
 
     [Fact]
@@ -319,7 +336,7 @@ public class BallRuleTests
     [Fact]
     public void MorphingBoosterRecoloursTheColourItHitsAndStepsTheNextBallInsteadOfSwapping()
     {
-        var c = Board("RGRGR.......", "..R.........");
+        var c = Board("RGRGR..N....", "..R.........");
         Settle(c);
         c.Ball.Tipo = BallType.Booster_Morphing;
         var next = c.Ball2.Tipo;
@@ -332,6 +349,11 @@ public class BallRuleTests
         InProcess.Frames(80);
         foreach (var (k, r) in new[] { (1, 1), (3, 1), (5, 1), (3, 2), (2, 1), (4, 1) }) Assert.Equal(BallType.Green_Marble, At(c, k, r));
         Assert.Equal(new[] { BallType.Green_Marble }, c.AvailableBalls);
+        Assert.False(b.gameObject.activeSelf);
+        // A nugget is recoloured too, though its type is not among the available colours.
+        b = Fire(c, BallType.Booster_Morphing, () => c.TopWall.transform.TransformPoint(c.GridPos(8, 1)));
+        InProcess.Frames(80);
+        Assert.NotEqual(BallType.Nugget, At(c, 8, 1));
         Assert.False(b.gameObject.activeSelf);
     }
 }

@@ -16,8 +16,9 @@ public class JobTests
 
     const string Story = "click DialogBubble\nwait 3\nclick DialogBubble\nwait 3\nclick DialogBubble\nwait 3\n";
 
-    // Level 1: close the tutorial, aim at (8,1), swap to yellow and shoot next to the yellows at (6,1),(7,1).
-    const string Level1Shot = Map + "click btPlay\nwait 8\npress\nclick TutorialClose\nmouse 714 710\npress right\nwait 1\npress\n";
+    // The README's example: a new player's level 1, the tutorial closed, aim at (8,1), swap to yellow and shoot next to
+    // the yellows at (6,1),(7,1).
+    const string Level1Shot = HostRun.NewPlayer + Story + "click btOk\nwait 2\nclick btPlay\nwait 8\nclick TutorialClose\nwait 1\nmouse 714 710\npress right\nwait 1\npress\n";
 
     // A save.dat with these players (PlayerSaveData fields), the first one active, as Main.Save writes it.
     static HostRun Returning(params string[] players)
@@ -106,7 +107,7 @@ public class JobTests
     public void AShotThatMatchesThreePopsThemAndScoresAndACutOffGroupFalls()
     {
         // The blue at (6,2) hangs from the popped yellows; it drops onto the boards and slides off the screen.
-        var log = Play(Returning(Bob), Level1Shot + "wait 1.5\nshow\nwait 3\nshow\n");
+        var log = Play(new HostRun(), Level1Shot + "wait 1.5\nshow\nwait 4\nshow\n");
         Assert.Equal(3, After(log, "wait 1.5").Split("sound sfx-pop").Length - 1);
         Assert.Contains("labelDiamond=\"6\"", After(log, "show"));
         Assert.Contains("sound sfx-wood1", log);
@@ -116,14 +117,15 @@ public class JobTests
     [Fact]
     public void CompletingALevelBanksGoldAndDiamondsUnlocksTheNextAndSaves()
     {
-        // Level 3: reds (their nugget breaks: 100 gold), swap to blue, then the yellows that hold the diamond.
+        // Level 3: the yellows that hold the diamond, a green beside the nugget (it breaks: 100 gold), then the reds, the
+        // greens and the blues.
         var host = Returning("""{"Name":"Bob","UnlockedLevel":3,"Dialogs":["level0","level2","level3"]}""");
-        var log = Play(host, Map + "click btPlay\nwait 8\nmouse 498 640\npress\nwait 4\npress right\nwait 1\nmouse 900 660\npress\nwait 4\n" +
-            "mouse 718 660\npress\nwait 8\nclick btContinue\nwait 8\n");
+        var log = Play(host, Map + "click btPlay\nwait 8\nmouse 718 660\npress\nwait 4\nmouse 498 640\npress\nwait 4\n" +
+            "mouse 450 667\npress\nwait 4\nmouse 900 660\npress\nwait 4\npress\nwait 8\nclick btContinue\nwait 8\n");
         Assert.Contains("Time taken Save Dat", After(log, "click btContinue"));
         var player = Saved(host);
         Assert.Equal(100, player.Gold);
-        Assert.Equal(51, player.Diamond);
+        Assert.Equal(57, player.Diamond);
         Assert.Equal(4, player.UnlockedLevel);
         Assert.True(player.LevelsInfo.Single(l => l.Level == 3).Completed);
     }

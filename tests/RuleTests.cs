@@ -67,7 +67,7 @@ public class RuleTests
         InProcess.Frames(120);
         Assert.Equal(LevelStatus.Playing, level.Status);
 
-        cannon.Objectives.Nugget = 1;
+        cannon.Objectives.Nugget = cannon.Objectives.Coin = cannon.Objectives.PotOfGold = 1;
         cannon.LimpaGrid();
         InProcess.Frames(120);
         Assert.Equal(2, cannon.Balls.Count); // the two loaded balls
@@ -75,6 +75,8 @@ public class RuleTests
         Assert.Equal(LevelStatus.Playing, level.Status);
 
         cannon.Statistics.Nugget = 1;
+        Assert.False(level.Completed()); // the coin and the pot of gold are still to collect
+        cannon.Statistics.Coin = cannon.Statistics.PotOfGold = 1;
         Assert.True(level.Completed());
         InProcess.Frames(85);
         Assert.Equal(LevelStatus.Playing, level.Status);
