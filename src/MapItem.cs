@@ -102,7 +102,13 @@ public class MapItem : MonoBehaviour {
     }
 
     public void OnMouseDown() {
-        if (MapStore.instance != null && MapStore.instance.gameObject.activeSelf &&
+        // As with hover, a click on UI, under a modal or while UI is blocked repairs nothing.
+        if (EventSystem.current.IsPointerOverGameObject()) {
+            return;
+        }
+
+        if (Dialogs.Modals.Count <= 0 && MapStore.instance != null && MapStore.instance.gameObject.activeSelf &&
+            Main.main.BlockedUITickCount <= 0 &&
             MapMainMenuControl.instance.ActiveScreen == ActiveScreen.Store) {
             foreach (BuyItem BuyItem in MapStore.instance.BuyItems) {
                 if (BuyItem.MapItem == this) {

@@ -141,11 +141,13 @@ public class JobTests
     [Fact]
     public void BuyABuilding()
     {
-        var host = Returning("""{"Name":"Bob","Gold":100,"Dialogs":["level0"],"BuyItems":[{"Name":"governor_house","Unlocked":true}]}""");
-        var log = Play(host, Map + "wait 1\nclick btOk\nwait 1\nclick Buy_governor_house\nwait 1\n");
+        // The damaged house4 is not repaired by a click while the construction blocks the UI.
+        var host = Returning("""{"Name":"Bob","Gold":100,"Dialogs":["level0"],"BuyItems":[{"Name":"governor_house","Unlocked":true},{"Name":"house4","Unlocked":true,"Bought":true,"Damaged":true}]}""");
+        var log = Play(host, Map + "wait 1\nclick btOk\nwait 1\nclick Buy_governor_house\nwait 1\nclick house4\nwait 1\n");
         Assert.Contains("sound sfx_buy", After(log, "click Buy_governor_house"));
         Assert.Equal(90, Saved(host).Gold);
         Assert.True(Saved(host).BuyItemSave("governor_house").Bought);
+        Assert.False(Saved(host).BuyItemSave("house4").Fixed);
     }
 
     [Fact]
