@@ -70,7 +70,11 @@ public class MapDialog : MonoBehaviour {
 
     public void NextDialog() {
         // A tap while the text is still typing shows the whole line at once. Only the next tap
-        // advances.
+        // advances, and none while the next line is still being set up.
+        if (AnimatingTextTween == null) {
+            return;
+        }
+
         if (AnimatingTextTween.IsPlaying()) {
             AnimatingTextTween.Complete();
         } else {
@@ -157,6 +161,8 @@ public class MapDialog : MonoBehaviour {
     /// </summary>
     IEnumerator ShowDialog(DialogText dialogText, float _delay = 0) {
         ActiveDialog = dialogText;
+        // No text tween until this line types, so taps wait for it.
+        AnimatingTextTween = null;
         // Input stays blocked while the opening delay runs.
         Main.main.SetBlockedUITickCount(_delay);
         yield return new WaitForSeconds(_delay);

@@ -14,8 +14,6 @@ public class JobTests
     // From the main menu to the village map.
     const string Map = "wait 6\nclick Play\nwait 4\n";
 
-    const string Story = "click DialogBubble\nwait 3\nclick DialogBubble\nwait 3\nclick DialogBubble\nwait 3\n";
-
     // Level 1: close the tutorial, aim at (8,1), swap to yellow and shoot next to the yellows at (6,1),(7,1).
     const string Level1Shot = Map + "click btPlay\nwait 8\npress\nclick TutorialClose\nmouse 714 710\npress right\nwait 1\npress\n";
 
@@ -96,8 +94,11 @@ public class JobTests
     [Fact]
     public void TheFirstStoryDialogUnlocksGovernorHouse()
     {
+        // A second quick tap, while the governor's line is being set up, does not skip it.
         var host = new HostRun();
-        Play(host, HostRun.NewPlayer + Story);
+        var log = Play(host, HostRun.NewPlayer + "click DialogBubble\nwait 3\nclick DialogBubble\nwait 0.2\n" +
+            "click DialogBubble\nwait 3\nshow\nclick DialogBubble\nwait 3\n");
+        Assert.Contains("Let us start with my house.", After(log, "show"));
         Assert.Contains("level0", Saved(host).Dialogs);
         Assert.True(Saved(host).BuyItemSave("governor_house").Unlocked);
     }
