@@ -158,8 +158,9 @@ public class MapStore : MonoBehaviour
     public void Next()
     {
         ActiveButton++;
-        // The upper bound is Count - 4. With 10 buttons, ActiveButton stops at 6.
-        if (ActiveButton >= Buttons.Count - 4) ActiveButton = Buttons.Count - 4;
+        // The upper bound is Count - 3, so the last button fills the right slot. With 10 buttons,
+        // ActiveButton stops at 7.
+        if (ActiveButton >= Buttons.Count - 3) ActiveButton = Buttons.Count - 3;
         PosicionaBotoes();
         Main.main.player.SaveData.ActiveStoreButton = ActiveButton;
     }

@@ -177,11 +177,13 @@ public class JobTests
     [Fact]
     public void QuitSavesAndTheNextStartLoadsIt()
     {
-        // The store's carousel position is saved by nothing but quitting.
+        // The store's carousel position is saved by nothing but quitting. Next goes as far as the last building.
         var host = Returning(Bob);
         var log = Play(host, Map + "click btNext\nwait 1\nclick btMenu\nwait 1\nclick QuitGame\nwait 1\nclick btOk\n");
         Assert.Contains("Time taken Save Dat", After(log, "click btOk"));
-        Assert.Contains("[MapStore] Buy_house4/", After(Play(host, Map + "show\n"), "show"));
+        log = Play(host, Map + "show\n" + string.Concat(Enumerable.Repeat("click btNext\n", 25)) + "wait 1\nshow\n");
+        Assert.Contains("[MapStore] Buy_house4/", After(log, "show"));
+        Assert.Contains("Buy_ship2/", After(log, "show", 1));
     }
 
     [Fact]
