@@ -207,6 +207,11 @@ public class MapMainMenuControl : MonoBehaviour
             frameCoins.anchoredPosition = new Vector3(-65, 450, 0);
             frameLevel.anchoredPosition = new Vector3(65, 450, 0);
             
+            // Stops the main menu's entry tweens where they are, so they cannot carry the logo and
+            // panels back over the store once the exit ends.
+            Logo.transform.DOKill();
+            framePlay.DOKill();
+            frameWelcome.DOKill();
             Logo.transform.DOLocalMoveY(500, 0.5f).SetEase(Ease.InBack).SetDelay(_delay);
             framePlay.DOAnchorPosY(-560, 0.5f).SetEase(Ease.InBack).SetDelay(_delay);
             frameWelcome.DOAnchorPosY(-470, 0.5f).SetEase(Ease.InBack).SetDelay(_delay);

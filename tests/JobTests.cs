@@ -178,8 +178,11 @@ public class JobTests
     public void QuitSavesAndTheNextStartLoadsIt()
     {
         // The store's carousel position is saved by nothing but quitting. Next goes as far as the last building.
+        // Back to the menu and at once into the store again: the menu's panels leave and stay away.
         var host = Returning(Bob);
-        var log = Play(host, Map + "click btNext\nwait 1\nclick btMenu\nwait 1\nclick QuitGame\nwait 1\nclick btOk\n");
+        var log = Play(host, Map + "click btBack\nwait 1\nclick Play\nwait 4\nshow\n" +
+            "click btNext\nwait 1\nclick btMenu\nwait 1\nclick QuitGame\nwait 1\nclick btOk\n");
+        Assert.DoesNotContain("edWelcome", After(log, "show"));
         Assert.Contains("Time taken Save Dat", After(log, "click btOk"));
         log = Play(host, Map + "show\n" + string.Concat(Enumerable.Repeat("click btNext\n", 25)) + "wait 1\nshow\n");
         Assert.Contains("[MapStore] Buy_house4/", After(log, "show"));
