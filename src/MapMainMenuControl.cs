@@ -182,8 +182,9 @@ public class MapMainMenuControl : MonoBehaviour
             MapStore.instance.Visible = true;
         }
         
-        // Only hosts that are visible fade out; each is deactivated when its 0.3 s fade ends.
-        if (MainMenu.FirstLady.Skeleton.a > 0)
+        // Every active host fades out, one still at alpha 0 awaiting its fade-in too; each is
+        // deactivated when its 0.3 s fade ends.
+        if (MainMenu.FirstLady.gameObject.activeSelf)
         {
             DOTween.To(() => MainMenu.FirstLady.Skeleton.a, x => MainMenu.FirstLady.Skeleton.a = x, 0f, 0.3f).OnComplete(() =>
             {
@@ -191,7 +192,7 @@ public class MapMainMenuControl : MonoBehaviour
             });
         }
 
-        if (MainMenu.Mayor.Skeleton.a > 0)
+        if (MainMenu.Mayor.gameObject.activeSelf)
         {
             DOTween.To(() => MainMenu.Mayor.Skeleton.a, x => MainMenu.Mayor.Skeleton.a = x, 0f, 0.3f).OnComplete(() =>
             {

@@ -355,6 +355,20 @@ public class RuleTests
     }
 
     [Fact]
+    public void TheStoreOpenedDuringTheMenuIntroHidesTheHost()
+    {
+        // Back on the menu, its host is still at alpha 0, waiting for the entry to end before it fades in.
+        Menu();
+        var menu = MainMenu.instance;
+        menu.BackToMainMenu();
+        InProcess.Frames(60);
+        menu.Play();
+        InProcess.Frames(240);
+        Assert.False(menu.FirstLady.gameObject.activeSelf || menu.Mayor.gameObject.activeSelf);
+        Reset();
+    }
+
+    [Fact]
     public void LoadWhileLoadingIsIgnored()
     {
         Menu();
