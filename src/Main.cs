@@ -209,7 +209,7 @@ public class Main : MonoBehaviour
         }
         if (SoundController.instance)
         {
-            SoundController.instance._musicVol = SaveData.SfxVolume;
+            SoundController.instance._musicVol = SaveData.MusicVolume;
             SoundController.instance._soundVol = SaveData.SfxVolume;
         }
     }

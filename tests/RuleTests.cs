@@ -369,6 +369,20 @@ public class RuleTests
     }
 
     [Fact]
+    public void TheMusicSliderSetsTheSoundControllersMusicVolume()
+    {
+        Menu();
+        var sound = new GameObject("SoundController").AddComponent<SoundController>();
+        var options = Main.main.formOptions.GetComponent<interfaceOptions>();
+        options.MusicVolume.value = 0.3f;
+        InProcess.Frames(1);
+        Assert.Equal((0.3f, Main.main.SaveData.SfxVolume), (sound._musicVol, sound._soundVol));
+        options.MusicVolume.value = 0.7f;
+        Object.Destroy(sound.gameObject);
+        Reset();
+    }
+
+    [Fact]
     public void LoadWhileLoadingIsIgnored()
     {
         Menu();
