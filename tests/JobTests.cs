@@ -192,26 +192,32 @@ public class JobTests
     [Fact]
     public void TheEditorSavesALevelToASlotAndLoadsItBack()
     {
-        // On a new board scrolled to its top, a nugget painted at (1,1), saved to slot 5; New clears the board,
-        // Load 5 brings it back.
+        // On a new board scrolled to its top, a nugget painted at (1,1), ClearAllBalls off, saved to slot 5; New clears
+        // the board, Load 5 brings it back. The right arrow opens the shipped level 6 with its ClearAllBalls on.
         var host = Returning(Bob).With("LevelEditor");
-        var log = Play(host, "wait 6\nclick LevelEditor\nwait 4\nclick btNew\nwait 1\nkey Home\nwait 1\nkey Alpha6\nmouse 378 710\npress\nclick btSave\nwait 1\nclick 5\n" +
-            "wait 1\nclick btNew\nwait 1\nclick btLoad\nwait 1\nclick 5\nwait 1\nshow\n");
+        var log = Play(host, "wait 6\nclick LevelEditor\nwait 4\nclick btNew\nwait 1\nkey Home\nwait 1\nkey Alpha6\nmouse 378 710\npress\n" +
+            "click ToggleClearAllBalls\nclick btSave\nwait 1\nclick 5\n" +
+            "wait 1\nclick btNew\nwait 1\nclick btLoad\nwait 1\nclick 5\nwait 1\nshow\nkey RightArrow\nwait 1\nshow\n");
         var level = JObject.Parse(File.ReadAllText(Path.Combine(host.SaveFolder, "levels", "5.txt")));
         Assert.Equal((int)BallType.Nugget, (int)level["Grid"][0][0]["BallType"]);
         Assert.Contains("labelLevel=\"Level 5\"", After(log, "show"));
         Assert.Contains("labelNugget=\"1\"", After(log, "show"));
+        Assert.Contains("ToggleClearAllBalls=[ ]", After(log, "show"));
+        Assert.Contains("labelLevel=\"Level 6\"", After(log, "show", 1));
+        Assert.Contains("ToggleClearAllBalls=[x]", After(log, "show", 1));
     }
 
     [Fact]
     public void TheEditorsPlayTest()
     {
-        // The shipped level 1 opened in the editor with one more move, played, and back to the editor.
+        // The shipped level 1 opened in the editor with one more move, played, and back to the editor. A new level, never
+        // saved, is not played: Play asks for its slot.
         var host = Returning(Bob).With("LevelEditor");
         var log = Play(host, "wait 6\nclick LevelEditor\nwait 4\nclick cbAutoCalculateStars\nclick btPlusMaxMoves\nclick btPlay\nwait 8\n" +
-            "click TutorialClose\nwait 1\nshow\nclick btBackToEditor\nwait 5\nshow\n");
+            "click TutorialClose\nwait 1\nshow\nclick btBackToEditor\nwait 5\nshow\nclick btNew\nwait 1\nclick btPlay\nwait 8\nshow\n");
         Assert.Contains("labelMovements=\"11\"", After(log, "show"));
         Assert.Contains("[EditorCanvas]", After(log, "show", 1));
         Assert.Contains("labelLevel=\"Level 1\"", After(log, "show", 1));
+        Assert.Contains("dialogs: formSave\n  [EditorCanvas]", After(log, "show", 2));
     }
 }
