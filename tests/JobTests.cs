@@ -97,8 +97,11 @@ public class JobTests
     [Fact]
     public void TheFirstStoryDialogUnlocksGovernorHouse()
     {
+        // A second quick tap, while the governor's line is being set up, does not skip it.
         var host = new HostRun();
-        Play(host, HostRun.NewPlayer + Story);
+        var log = Play(host, HostRun.NewPlayer + "click DialogBubble\nwait 3\nclick DialogBubble\nwait 0.2\n" +
+            "click DialogBubble\nwait 3\nshow\nclick DialogBubble\nwait 3\n");
+        Assert.Contains("Let us start with my house.", After(log, "show"));
         Assert.Contains("level0", Saved(host).Dialogs);
         Assert.True(Saved(host).BuyItemSave("governor_house").Unlocked);
     }
@@ -143,11 +146,13 @@ public class JobTests
     [Fact]
     public void BuyABuilding()
     {
-        var host = Returning("""{"Name":"Bob","Gold":100,"Dialogs":["level0"],"BuyItems":[{"Name":"governor_house","Unlocked":true}]}""");
-        var log = Play(host, Map + "wait 1\nclick btOk\nwait 1\nclick Buy_governor_house\nwait 1\n");
+        // The damaged house4 is not repaired by a click while the construction blocks the UI.
+        var host = Returning("""{"Name":"Bob","Gold":100,"Dialogs":["level0"],"BuyItems":[{"Name":"governor_house","Unlocked":true},{"Name":"house4","Unlocked":true,"Bought":true,"Damaged":true}]}""");
+        var log = Play(host, Map + "wait 1\nclick btOk\nwait 1\nclick Buy_governor_house\nwait 1\nclick house4\nwait 1\n");
         Assert.Contains("sound sfx_buy", After(log, "click Buy_governor_house"));
         Assert.Equal(90, Saved(host).Gold);
         Assert.True(Saved(host).BuyItemSave("governor_house").Bought);
+        Assert.False(Saved(host).BuyItemSave("house4").Fixed);
     }
 
     [Fact]
@@ -176,36 +181,47 @@ public class JobTests
     [Fact]
     public void QuitSavesAndTheNextStartLoadsIt()
     {
-        // The store's carousel position is saved by nothing but quitting.
+        // The store's carousel position is saved by nothing but quitting. Next goes as far as the last building.
+        // Back to the menu and at once into the store again: the menu's panels leave and stay away.
         var host = Returning(Bob);
-        var log = Play(host, Map + "click btNext\nwait 1\nclick btMenu\nwait 1\nclick QuitGame\nwait 1\nclick btOk\n");
+        var log = Play(host, Map + "click btBack\nwait 1\nclick Play\nwait 4\nshow\n" +
+            "click btNext\nwait 1\nclick btMenu\nwait 1\nclick QuitGame\nwait 1\nclick btOk\n");
+        Assert.DoesNotContain("edWelcome", After(log, "show"));
         Assert.Contains("Time taken Save Dat", After(log, "click btOk"));
-        Assert.Contains("[MapStore] Buy_house4/", After(Play(host, Map + "show\n"), "show"));
+        log = Play(host, Map + "show\n" + string.Concat(Enumerable.Repeat("click btNext\n", 25)) + "wait 1\nshow\n");
+        Assert.Contains("[MapStore] Buy_house4/", After(log, "show"));
+        Assert.Contains("Buy_ship2/", After(log, "show", 1));
     }
 
     [Fact]
     public void TheEditorSavesALevelToASlotAndLoadsItBack()
     {
-        // On a new board scrolled to its top, a nugget painted at (1,1), saved to slot 5; New clears the board,
-        // Load 5 brings it back.
+        // On a new board scrolled to its top, a nugget painted at (1,1), ClearAllBalls off, saved to slot 5; New clears
+        // the board, Load 5 brings it back. The right arrow opens the shipped level 6 with its ClearAllBalls on.
         var host = Returning(Bob).With("LevelEditor");
-        var log = Play(host, "wait 6\nclick LevelEditor\nwait 4\nclick btNew\nwait 1\nkey Home\nwait 1\nkey Alpha6\nmouse 378 710\npress\nclick btSave\nwait 1\nclick 5\n" +
-            "wait 1\nclick btNew\nwait 1\nclick btLoad\nwait 1\nclick 5\nwait 1\nshow\n");
+        var log = Play(host, "wait 6\nclick LevelEditor\nwait 4\nclick btNew\nwait 1\nkey Home\nwait 1\nkey Alpha6\nmouse 378 710\npress\n" +
+            "click ToggleClearAllBalls\nclick btSave\nwait 1\nclick 5\n" +
+            "wait 1\nclick btNew\nwait 1\nclick btLoad\nwait 1\nclick 5\nwait 1\nshow\nkey RightArrow\nwait 1\nshow\n");
         var level = JObject.Parse(File.ReadAllText(Path.Combine(host.SaveFolder, "levels", "5.txt")));
         Assert.Equal((int)BallType.Nugget, (int)level["Grid"][0][0]["BallType"]);
         Assert.Contains("labelLevel=\"Level 5\"", After(log, "show"));
         Assert.Contains("labelNugget=\"1\"", After(log, "show"));
+        Assert.Contains("ToggleClearAllBalls=[ ]", After(log, "show"));
+        Assert.Contains("labelLevel=\"Level 6\"", After(log, "show", 1));
+        Assert.Contains("ToggleClearAllBalls=[x]", After(log, "show", 1));
     }
 
     [Fact]
     public void TheEditorsPlayTest()
     {
-        // The shipped level 1 opened in the editor with one more move, played, and back to the editor.
+        // The shipped level 1 opened in the editor with one more move, played, and back to the editor. A new level, never
+        // saved, is not played: Play asks for its slot.
         var host = Returning(Bob).With("LevelEditor");
         var log = Play(host, "wait 6\nclick LevelEditor\nwait 4\nclick cbAutoCalculateStars\nclick btPlusMaxMoves\nclick btPlay\nwait 8\n" +
-            "click TutorialClose\nwait 1\nshow\nclick btBackToEditor\nwait 5\nshow\n");
+            "click TutorialClose\nwait 1\nshow\nclick btBackToEditor\nwait 5\nshow\nclick btNew\nwait 1\nclick btPlay\nwait 8\nshow\n");
         Assert.Contains("labelMovements=\"11\"", After(log, "show"));
         Assert.Contains("[EditorCanvas]", After(log, "show", 1));
         Assert.Contains("labelLevel=\"Level 1\"", After(log, "show", 1));
+        Assert.Contains("dialogs: formSave\n  [EditorCanvas]", After(log, "show", 2));
     }
 }

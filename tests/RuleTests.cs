@@ -357,6 +357,34 @@ public class RuleTests
     }
 
     [Fact]
+    public void TheStoreOpenedDuringTheMenuIntroHidesTheHost()
+    {
+        // Back on the menu, its host is still at alpha 0, waiting for the entry to end before it fades in.
+        Menu();
+        var menu = MainMenu.instance;
+        menu.BackToMainMenu();
+        InProcess.Frames(60);
+        menu.Play();
+        InProcess.Frames(240);
+        Assert.False(menu.FirstLady.gameObject.activeSelf || menu.Mayor.gameObject.activeSelf);
+        Reset();
+    }
+
+    [Fact]
+    public void TheMusicSliderSetsTheSoundControllersMusicVolume()
+    {
+        Menu();
+        var sound = new GameObject("SoundController").AddComponent<SoundController>();
+        var options = Main.main.formOptions.GetComponent<interfaceOptions>();
+        options.MusicVolume.value = 0.3f;
+        InProcess.Frames(1);
+        Assert.Equal((0.3f, Main.main.SaveData.SfxVolume), (sound._musicVol, sound._soundVol));
+        options.MusicVolume.value = 0.7f;
+        Object.Destroy(sound.gameObject);
+        Reset();
+    }
+
+    [Fact]
     public void LoadWhileLoadingIsIgnored()
     {
         Menu();
