@@ -379,7 +379,7 @@ public class RuleTests
         options.MusicVolume.value = 0.3f;
         InProcess.Frames(1);
         Assert.Equal((0.3f, Main.main.SaveData.SfxVolume), (sound._musicVol, sound._soundVol));
-        options.MusicVolume.value = 0.7f;
+        options.MusicVolume.value = 0.7f; // back to the default, for the tests that follow
         Object.Destroy(sound.gameObject);
         Reset();
     }
