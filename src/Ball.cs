@@ -1320,10 +1320,12 @@ public class Ball : MonoBehaviour {
 
 	/// <summary>
 	/// Blocked is set before InGrid = false, so the setter does not make the popping ball fall.
-	/// AnimatingTickCount holds the cannon until 0.2 s past this ball's delay.
+	/// AnimatingTickCount holds the cannon at least until 0.2 s past this ball's delay.
 	/// </summary>
 	private void FezCombo (float _delay) {
-		Cannon.instance.AnimatingTickCount = _delay + 0.2f;
+		if (Cannon.instance.AnimatingTickCount < _delay + 0.2f) {
+			Cannon.instance.AnimatingTickCount = _delay + 0.2f;
+		}
 		Blocked = true;
 		InGrid = false;
 		// The fade starts at 70% of the delay, e.g. after 0.315 s for a 0.45 s delay.

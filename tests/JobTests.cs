@@ -110,7 +110,7 @@ public class JobTests
     public void AShotThatMatchesThreePopsThemAndScoresAndACutOffGroupFalls()
     {
         // The blue at (6,2) hangs from the popped yellows; it drops onto the boards and slides off the screen.
-        var log = Play(new HostRun(), Level1Shot + "wait 1.5\nshow\nwait 4\nshow\n");
+        var log = Play(new HostRun(), Level1Shot + "wait 1.5\nshow\nwait 5\nshow\n");
         Assert.Equal(3, After(log, "wait 1.5").Split("sound sfx-pop").Length - 1);
         Assert.Contains("labelDiamond=\"6\"", After(log, "show"));
         Assert.Contains("sound sfx-wood1", log);
