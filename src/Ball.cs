@@ -178,11 +178,11 @@ public class Ball : MonoBehaviour {
 		if (InGrid)
 			InGridTickCount += Time.deltaTime;
 		// Corrigindo a rotação % FPS
-		Vector2 b = gameObject.GetComponent<Rigidbody2D> ().velocity;
-		if (b != Vector2.zero) {
+		Vector2 velocity = gameObject.GetComponent<Rigidbody2D> ().velocity;
+		if (velocity != Vector2.zero) {
 			// The sprite points up, so 90° is subtracted. A velocity of (0, 1) gives atan2 = 90°
 			// and a rotation of 0°.
-			float angle = Mathf.Atan2 (b.y, b.x) * Mathf.Rad2Deg;
+			float angle = Mathf.Atan2 (velocity.y, velocity.x) * Mathf.Rad2Deg;
 			transform.rotation = Quaternion.AngleAxis (angle - 90, Vector3.forward);
 		}
 
@@ -604,7 +604,7 @@ public class Ball : MonoBehaviour {
 					other.GetComponent<Ball> ().StartCoroutine ( other.GetComponent<Ball> ().ExplodePowerBarrel());
 					Burn ();
 				} else {
-					ScoreBonus.Spawn (other.GetComponent<Ball>(), Mathf.RoundToInt (500f), false);
+					ScoreBonus.Spawn (other.GetComponent<Ball>(), 500, false);
 					other.GetComponent<Ball> ().Burn ();
 				}
 				return;
@@ -612,7 +612,7 @@ public class Ball : MonoBehaviour {
 			// The fire booster burns every ball it touches. After the 11th it burns too, and the
 			// firing slot is cleared 0.6 s later.
 			if (Tipo == BallType.Booster_Fire) {
-				ScoreBonus.Spawn (other.GetComponent<Ball>(), Mathf.RoundToInt (500f), false);
+				ScoreBonus.Spawn (other.GetComponent<Ball>(), 500, false);
 				other.GetComponent<Ball> ().Burn ();
 				BallsKilled++;
 				if (BallsKilled>10) {
@@ -981,7 +981,7 @@ public class Ball : MonoBehaviour {
 		foreach (Ball _ball in Balls) {
 			if (_ball != null && _ball.InGrid && !_ball.Blocked && _ball.Tipo != BallType.Powder_Barrel) {
 				_ball.Burn ();
-				ScoreBonus.Spawn (_ball, Mathf.RoundToInt (500f), false);
+				ScoreBonus.Spawn (_ball, 500, false);
 			}
 		}
 		PoolManager.Pools ["level"].Despawn (PoolManager.Pools ["level"].Spawn ("Burn", transform.position, Quaternion.identity), 3);
