@@ -178,7 +178,7 @@ public class Cannon : MonoBehaviour {
 	/// (-217, -3) gives PosY 1 and PosX 2, so (2, 0).
 	/// </summary>
 	public Vector2 GridPosFromReal(int _x, int _y) {
-		int PosY = (int)Math.Ceiling((float)(40 - _y)/(float)43);
+		int PosY = (int)Math.Ceiling((float)(40 - _y)/43);
 		if (PosY % 2 == 0) {
 			_x += 24;
 		}
@@ -267,8 +267,7 @@ public class Cannon : MonoBehaviour {
 			// Both branches tween toward MinOffSet. They are skipped while a ball is flying or
 			// wheels are turning.
 			if ((LastActiveBall != null && LastActiveBall.InGrid && LastActiveBall.transform.position.y > -50) || TopWallOffset < MinOffSet()) {
-				int minOff = (int)MinOffSet();
-	            DOTween.To(() => TopWallOffset, x => TopWallOffset = x, minOff, 0.5f)
+	            DOTween.To(() => TopWallOffset, x => TopWallOffset = x, (int)MinOffSet(), 0.5f)
 	                 .SetEase(Ease.InOutSine)
 	                 .OnUpdate(() => { UpdateTopWallPosition(); });
 			}
@@ -445,7 +444,7 @@ public class Cannon : MonoBehaviour {
 	/// </summary>
 	private void UpdateHint() {
 		HintPoints.Clear();
-		BounceRay.Cast(ref HintPoints, new Vector2(BallPos.transform.position.x, BallPos.transform.position.y), Quaternion.Euler(0, 0, transform.localEulerAngles.z + 90) * Vector2.right, 1000, (int)WallLayerMask, (int)BallLayerMask);
+		BounceRay.Cast(ref HintPoints, new Vector2(BallPos.transform.position.x, BallPos.transform.position.y), Quaternion.Euler(0, 0, transform.localEulerAngles.z + 90) * Vector2.right, 1000, WallLayerMask, BallLayerMask);
 
         HintPointsAnim.Clear();
         int ball = 0;
@@ -822,7 +821,7 @@ public class Cannon : MonoBehaviour {
 	}
 		
 	public Ball GetBall(int col, int row) {
-		if ((OutOfBounds(col, row))) return null;
+		if (OutOfBounds(col, row)) return null;
 		return Grid[col - 1, row - 1];
 	}
 
@@ -983,7 +982,7 @@ public class Cannon : MonoBehaviour {
 	public void AddOneFreeLine()
 	{
 		this.GridSize  = new Vector2(this.GridSize.x, this.GridSize.y + 1);
-    	Grid = (Ball[,])Extensions.ResizeArray(Grid, (int)GridSize.x, (int)GridSize.y);
+    	Grid = Extensions.ResizeArray(Grid, (int)GridSize.x, (int)GridSize.y);
 	}
 	
 	/// <summary>
@@ -999,7 +998,7 @@ public class Cannon : MonoBehaviour {
 			}
 		}
 		this.GridSize  = new Vector2(this.GridSize.x, this.GridSize.y - 1);
-    	Grid = (Ball[,])Extensions.ResizeArray(Grid, (int)GridSize.x, (int)GridSize.y);
+    	Grid = Extensions.ResizeArray(Grid, (int)GridSize.x, (int)GridSize.y);
 	}
 
 	public void CalculateTopWallOffSetBase() 
