@@ -139,23 +139,23 @@ public class LevelEditor : MonoBehaviour
                         // per-frame CalculateStars below does not overwrite them.
                         cbAutoCalculateStars.isOn = false;
                         // TryParse failure, including empty text, stores 0.
-                        int.TryParse(EditingText, out var _Star1a);
-                        Cannon.Info.Star1 = _Star1a;
+                        int.TryParse(EditingText, out var _star1);
+                        Cannon.Info.Star1 = _star1;
                         EditingText = string.Empty;
                         break;
                     case 2:
                         cbAutoCalculateStars.isOn = false;
-                        int.TryParse(EditingText, out var _Star2a);
-                        Cannon.Info.Star2 = _Star2a;
+                        int.TryParse(EditingText, out var _star2);
+                        Cannon.Info.Star2 = _star2;
                         EditingText = string.Empty;
                         break;
                     case 3:
                         cbAutoCalculateStars.isOn = true;
-                        int.TryParse(EditingText, out var _Star3a);
-                        Cannon.Info.Star3 = _Star3a;
+                        int.TryParse(EditingText, out var _star3);
+                        Cannon.Info.Star3 = _star3;
                         // Star 3 derives the others: 1000 gives star 2 = 900 and star 1 = 800.
-                        Cannon.Info.Star2 = Mathf.RoundToInt(_Star3a * 0.9f);
-                        Cannon.Info.Star1 = Mathf.RoundToInt(_Star3a * 0.8f);
+                        Cannon.Info.Star2 = Mathf.RoundToInt(_star3 * 0.9f);
+                        Cannon.Info.Star1 = Mathf.RoundToInt(_star3 * 0.8f);
                         EditingText = string.Empty;
                         break;
                 }

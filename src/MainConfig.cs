@@ -226,7 +226,7 @@ public class MainConfig : MonoBehaviour
         Main.main.formGameMode.gameObject.SetActive(false);
 
         Debug.Log("Starting Loading...");
-        var loadingObject = ((GameObject)Instantiate(Resources.Load("Prefabs/prefab_loading")));
+        var loadingObject = (GameObject)Instantiate(Resources.Load("Prefabs/prefab_loading"));
         loadingObject.transform.SetParent(Canvas.transform);
         loadingObject.gameObject.SetActive(false);
         loadingObject.transform.SetAsLastSibling();

@@ -85,11 +85,11 @@ public class MapStore : MonoBehaviour
     public void FocaBotao(string _Item)
     {
         RectTransform rectTransform = null;
-        foreach (var buttons in Buttons)
+        foreach (var button in Buttons)
         {
-            if (buttons.GetComponent<BuyItem>().ItemToBuy.name == _Item)
+            if (button.GetComponent<BuyItem>().ItemToBuy.name == _Item)
             {
-                rectTransform = buttons;
+                rectTransform = button;
                 break;
             }
         }
