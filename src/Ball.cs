@@ -513,7 +513,7 @@ public class Ball : MonoBehaviour {
 				}
 			}
 			// verificar se bateu na cima, senao faz magica :)
-			if (other.name == "TopWall") {
+			if (other.name == "TopWall" && !Caindo) {
 				GetComponent<Collider2D> ().isTrigger = true;
 				transform.parent = Cannon.instance.TopWall.transform;
 				// Col and Row must be at least 1 to index the grid, so positions at or past the

@@ -96,6 +96,11 @@ public class BallRuleTests
         Assert.False(green.InGrid); Assert.True(green.Body.gravityScale > 0);
         Assert.False(blue.InGrid); Assert.True(blue.Body.gravityScale > 0);
         for (int r = 2; r <= 5; r++) Assert.Equal(BallType.Iron, At(c, 5, r));
+        // A dropped ball sent into TopWall stays out of the grid.
+        green.transform.position = c.TopWall.transform.position;
+        InProcess.Frames(2);
+        Assert.False(green.InGrid);
+        foreach (Ball b in c.Grid) Assert.NotSame(green, b);
         // The ball at (5,3) is held from the top through its second neighbour; the first, (4,3), leads nowhere.
         c = Board(".....G", ".....G", "...RBG");
         var (seen, held) = (new List<Ball>(), false);
